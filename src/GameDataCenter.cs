@@ -545,7 +545,7 @@ public class GameDataCenter {
 						car.UnlockType = UnlockCondition.ByPrice;
 					}
 					if (carPage == 2) {
-						if (Config.AdPlatfrom == AdPlatfromType.CHM) {
+						if (Config.AdPlatfrom == AdPlatformType.CHM) {
 							car.Price = 3000;
 							car.UnlockType = UnlockCondition.ByPrice;
 						} else {
@@ -560,7 +560,7 @@ public class GameDataCenter {
 
 					// Applied after the page rules, so these three ids become video unlocks
 					// needing one view.
-					if (Config.AdPlatfrom != AdPlatfromType.CHM) {
+					if (Config.AdPlatfrom != AdPlatformType.CHM) {
 						if (carId == 301 || carId == 302 || carId == 303) {
 							car.UnlockType = UnlockCondition.ByVideo;
 							car.VideoUnlockCount = 1;

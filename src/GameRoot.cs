@@ -44,6 +44,7 @@ public class GameRoot : MonoBehaviour {
         LoadingUI.SetActive(true);
         WinToast.Init();
         WinSettting.Init();
+        DataReporter.Init();
 
         string xmlfile = Application.streamingAssetsPath + "/GameSetting.xml";
         StartCoroutine(loadingConfig(xmlfile));

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks the game's windows.
+/// </summary>
+public interface IUI
+{
+}

@@ -1,0 +1,5 @@
+public enum LineType
+{
+    Start,
+    End
+}

@@ -1,0 +1,5 @@
+public enum LocationAlign
+{
+    Left,
+    Right
+}

@@ -1,0 +1,7 @@
+public enum PointDirection
+{
+    Up,
+    Down,
+    Left,
+    Right
+}

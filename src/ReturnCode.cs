@@ -1,0 +1,6 @@
+public enum ReturnCode
+{
+    Success,
+    AllCarUnlocked,
+    NotEnoughMoney
+}
