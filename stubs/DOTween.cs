@@ -95,7 +95,7 @@ namespace DG.Tweening {
         }
         internal void Add(Tween tween, TweenCallback callback, float length) {
             if (tween != null) DOTween.Remove(tween);
-            items.Add((duration, tween, callback));
+            if (tween != null || callback != null) items.Add((duration, tween, callback));
             duration += length;
         }
     }
