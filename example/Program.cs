@@ -55,7 +55,7 @@ public static class Program {
                 if (!Host.Click(button)) Console.WriteLine("(no active button " + arg + ")");
                 break;
             case "toggle":
-                var toggle = UnityEngine.Object.FindObjectsOfType<Toggle>().FirstOrDefault(t => t.name == arg);
+                var toggle = UnityEngine.Object.FindObjectsOfType<Toggle>().FirstOrDefault(t => t.name == arg && Shown(t));
                 if (toggle == null) Console.WriteLine("(no active toggle " + arg + ")"); else toggle.isOn = !toggle.isOn;
                 break;
             case "swipe":
@@ -79,16 +79,17 @@ public static class Program {
     static void Screen() {
         foreach (Transform w in GameObject.Find("Canvas").transform) {
             if (!w.gameObject.activeSelf || w.childCount == 0) continue;
-            var texts = w.GetComponentsInChildren<Text>().Select(t => t.text)
+            var buttons = w.GetComponentsInChildren<Button>().Where(b => b.GetComponent<PlayerCarCell>() == null).ToList();
+            var texts = w.GetComponentsInChildren<Text>().Where(t => !buttons.Any(b => t.transform.parent == b.transform) && t.name != "Text").Select(t => t.text)
                 .Concat(w.GetComponentsInChildren<TMP_Text>().Select(t => t.text)).Where(t => t != "");
-            var buttons = w.GetComponentsInChildren<Button>().Where(b => b.GetComponent<PlayerCarCell>() == null).Select(b => b.name + (b.interactable ? "" : "(off)"));
-            var toggles = w.GetComponentsInChildren<Toggle>().Select(t => t.name + (t.isOn ? " on" : " off"));
-            string shown = string.Join(" | ", texts.Concat(buttons).Concat(toggles));
+            var labels = buttons.Select(b => (b.GetComponentInChildren<Text>()?.text ?? b.name) + (b.interactable ? "" : "(off)"));
+            var toggles = w.GetComponentsInChildren<Toggle>().Where(Shown).Select(t => t.name + (t.isOn ? " on" : " off"));
+            string shown = string.Join(" | ", texts.Concat(labels).Concat(toggles));
             if (shown != "") Console.WriteLine("  [" + w.name + "] " + shown);
         }
         foreach (var p in UnityEngine.Object.FindObjectsOfType<Passenger>().Where(p => p.Dialog.gameObject.activeSelf))
             Console.WriteLine("  passenger says: " + p.Dialog.GetComponentInChildren<TMP_Text>().text);
-        Console.WriteLine("  red dot: " + (root.WinRestart.RedDot.activeSelf ? "shown" : "hidden"));
+        if (root.WinRestart.gameObject.activeSelf) Console.WriteLine("  red dot: " + (root.WinRestart.RedDot.activeSelf ? "shown" : "hidden"));
         var progress = root.WinProgress;
         Console.WriteLine("  progress: start " + Colour(progress.ImgStarBox.color) + ", parts " +
             string.Join(" ", progress.PartCointainer.GetComponentsInChildren<Image>().Select(i => Colour(i.color))) + ", end " + Colour(progress.ImgEndBox.color));
@@ -98,13 +99,18 @@ public static class Program {
                 cell.ImgCar.sprite.name + (cell.ImgCar.color.r == 0 ? " locked" : "") + (cell.IconVideo.gameObject.activeSelf ? " video " + cell.IconVideo.GetComponentInChildren<Text>().text : "")
                 + (cell.ImgSelected.gameObject.activeSelf ? " selected" : "") + ",")));
         }
+        foreach (var spawn in UnityEngine.Object.FindObjectsOfType<NPCRespawnPoint>())
+            Console.WriteLine("  traffic: " + spawn.transform.childCount + " " + spawn.PointCarType + " on the road");
         var car = root.CPlayer;
         Console.WriteLine("  money " + root.AreaMoney.TxtMoney.text + " | car " + GameDataCenter.Instance.CurrentCarId + " at " + car.transform.position +
             " speed " + car.GetComponent<splineMove>().speed.ToString("F1") + " gauge " + car.ImgSpeed.fillAmount.ToString("F2") +
             (car.CarBreak.enabled ? " braking" : "") + (car.PassengerInCar != null ? " with passenger" : "") + (root.MyCamera.activeSelf ? "" : " | camera off"));
     }
 
-    static string Colour(Color c) => c.r > 0.8f ? "yellow" : c.g > 0.7f ? "green" : "grey";
+    /// <summary>The setting toggles are seen once they have slid out from behind the setting button.</summary>
+    static bool Shown(Toggle t) => ((RectTransform)t.transform).anchoredPosition.y > 100;
+
+    static string Colour(Color c) => c.b > 0.9f ? "white" : c.r > 0.8f ? "yellow" : c.g > 0.7f ? "green" : "grey";
 
     // ---- Scene building, as the editor holds the scenes ----
 
