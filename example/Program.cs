@@ -256,6 +256,7 @@ public static class Program {
         Btn("BtnSetting", setting.transform, setting.OnShowClick, root.OnSettingClick);
 
         root.LoadingUI = Obj("Loading", canvas);
+        Txt("TxtLoading", root.LoadingUI.transform, "加载中");
         root.WinMessageBox = Obj("WinQuit", canvas, active: false);
         Txt("TxtQuit", root.WinMessageBox.transform, "确定退出游戏吗？");
         Btn("BtnQuit", root.WinMessageBox.transform, root.OnQuitClick);
