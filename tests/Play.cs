@@ -16,8 +16,8 @@ sealed class Play {
     /// <summary>platform is GameSetting.xml's AdPlatform, or null for no setting file; prefs is what the
     /// saved preferences hold before the start, or the file of an earlier run.</summary>
     public static Play Run(string commands, string platform = "1", string prefs = "", string prefsFile = null) {
-        string bin = AppContext.BaseDirectory, data = Path.Combine(Path.GetTempPath(), "taxi-data-" + (platform ?? "none"));
-        if (!Directory.Exists(data)) {
+        string bin = AppContext.BaseDirectory, data = Path.Combine(bin, "data-" + (platform ?? "none"));
+        lock (typeof(Play)) if (!Directory.Exists(data)) {
             Directory.CreateDirectory(data);
             Directory.CreateSymbolicLink(Path.Combine(data, "Resources"), Path.Combine(bin, "Resources"));
             if (platform != null) {
