@@ -40,15 +40,13 @@ namespace GoogleMobileAds.Api {
         public void Hide() => Debug.Log("[Admob] banner hidden");
     }
 
-    public class InterstitialAd {
-        readonly string unitId;
+    /// <summary>What an interstitial and a rewarded video share: a load, and a show that ends in a close.</summary>
+    public abstract class FullScreenAd {
         bool loaded;
         public event EventHandler<EventArgs> OnAdLoaded, OnAdClosed;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public InterstitialAd(string adUnitId) { unitId = adUnitId; }
 
-        public void LoadAd(AdRequest request) {
-            string error = MobileAds.LoadError(unitId);
+        protected void Load(string error) {
             loaded = error == null;
             if (loaded) MobileAds.Raise(() => OnAdLoaded?.Invoke(this, EventArgs.Empty));
             else MobileAds.Raise(() => OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = error }));
@@ -57,34 +55,32 @@ namespace GoogleMobileAds.Api {
         public void Show() {
             if (!loaded) return;
             loaded = false;
-            Debug.Log("[Admob] interstitial shown " + unitId);
+            Shown();
             MobileAds.Raise(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
         }
+        protected abstract void Shown();
     }
 
-    public class RewardBasedVideoAd {
+    public class InterstitialAd : FullScreenAd {
+        readonly string unitId;
+        public InterstitialAd(string adUnitId) { unitId = adUnitId; }
+        public void LoadAd(AdRequest request) => Load(MobileAds.LoadError(unitId));
+        protected override void Shown() => Debug.Log("[Admob] interstitial shown " + unitId);
+    }
+
+    public class RewardBasedVideoAd : FullScreenAd {
         public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
-        bool loaded;
         AdOutcome outcome;
-        public event EventHandler<EventArgs> OnAdLoaded, OnAdClosed;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<Reward> OnAdRewarded;
 
         public void LoadAd(AdRequest request, string adUnitId) {
             outcome = Ads.Take();
-            string error = outcome == AdOutcome.Failed ? "No fill" : MobileAds.LoadError(adUnitId);
-            loaded = error == null;
-            if (loaded) MobileAds.Raise(() => OnAdLoaded?.Invoke(this, EventArgs.Empty));
-            else MobileAds.Raise(() => OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = error }));
+            Load(outcome == AdOutcome.Failed ? "No fill" : MobileAds.LoadError(adUnitId));
         }
-        public bool IsLoaded() => loaded;
-        /// <summary>A viewer who watches to the end is rewarded, then the video closes.</summary>
-        public void Show() {
-            if (!loaded) return;
-            loaded = false;
+        /// <summary>A viewer who watches to the end is rewarded before the video closes.</summary>
+        protected override void Shown() {
             Debug.Log("[Admob] rewarded video shown" + (outcome == AdOutcome.Skipped ? ", closed early" : ", watched to the end"));
             if (outcome != AdOutcome.Skipped) MobileAds.Raise(() => OnAdRewarded?.Invoke(this, new Reward()));
-            MobileAds.Raise(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
         }
     }
 }

@@ -182,6 +182,7 @@ public class Jobs {
     [Fact]
     public void Analytics_report_ad_requests_level_loads_pickups_and_dropoffs() {
         var p = Play.Run("click BtnGarage\nclick BtnGetVideoMoney\nwait 1\nclick BtnCloseGarage\n" + Play.ToFirstDropOff);
+        Assert.Contains("[Umeng] start", p.Output);
         Assert.Contains("[Umeng] event ad_info ad_type=video,from=click_garage_money", p.Output);
         Assert.Contains("[Lorbetra] event LoadGameLevel 1", p.Output);
         Assert.Contains("[Unity Analytics] LoadGameLevel Level=1", p.Output);

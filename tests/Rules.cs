@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using NorbeRel;
 using StandIn;
 using UnityEngine;
@@ -143,6 +144,15 @@ public class Rules {
         var unknown = Play.Run("", platform: "7");
         Assert.Contains("Toast:配置文件错误", unknown.Output);
         Assert.Contains("[Admob] banner shown", unknown.Output);
+    }
+
+    [Fact]
+    public void Every_third_restart_shows_an_interstitial_under_Admob() {
+        // Each restart comes a whole number of traffic intervals (3 s) after the last, so each run crashes alike.
+        const string crashAndRestart = Play.Crash + "wait 6\nclick BtnRestart\nwait 0.9333\n";
+        var p = Play.Run(crashAndRestart + crashAndRestart + "screen\n" + crashAndRestart);
+        Assert.Single(Regex.Matches(p.After("screen"), "interstitial shown"));
+        Assert.Equal(2, Regex.Matches(p.Output, "interstitial shown").Count);
     }
 
     [Fact]

@@ -20,7 +20,6 @@ namespace UnityEngine {
         public static bool operator ==(Object a, Object b) => IsNull(a) ? IsNull(b) : !IsNull(b) && ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !IsNull(o);
-        public override string ToString() => name + " (" + GetType().Name + ")";
 
         /// <summary>Takes effect at the end of the frame.</summary>
         public static void Destroy(Object obj) => Host.pendingDestroy.Add(obj);
@@ -79,7 +78,6 @@ namespace UnityEngine {
         public bool activeSelf => active;
         public bool activeInHierarchy => active && !destroyed && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
         public void SetActive(bool value) => active = value;
-        public Scene scene => SceneManager.SceneOf(transform.root.gameObject.sceneIndex);
 
         public T AddComponent<T>() where T : Component {
             T c = Attach((T)Activator.CreateInstance(typeof(T), true));
@@ -167,7 +165,7 @@ namespace UnityEngine {
             get => parentTransform is null ? localPosition : parentTransform.TransformPoint(localPosition);
             set => localPosition = parentTransform is null ? value : parentTransform.InverseTransformPoint(value);
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(0, 0, value.z); }
+        public Vector3 eulerAngles => rotation.eulerAngles;
         public Vector3 up {
             get => rotation * Vector3.up;
             set => rotation = Quaternion.Euler(0, 0, Mathf.Atan2(-value.x, value.y) * Mathf.Rad2Deg);
