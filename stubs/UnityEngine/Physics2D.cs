@@ -7,8 +7,6 @@ using System.Linq;
 namespace UnityEngine {
     public class Collider2D : Behaviour {
         public bool isTrigger;
-        public Vector2 offset;
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
         /// <summary>The Rigidbody2D on this object or the nearest parent.</summary>
         public Rigidbody2D attachedRigidbody {
             get {
@@ -27,9 +25,9 @@ namespace UnityEngine {
             Vector3 s = transform.lossyScale;
             float hx = size.x * s.x / 2, hy = size.y * s.y / 2;
             return new[] { new Vector2(-hx, -hy), new Vector2(hx, -hy), new Vector2(hx, hy), new Vector2(-hx, hy) }
-                .Select(c => (Vector2)(transform.TransformPoint(offset) + transform.rotation * (Vector3)c)).ToArray();
+                .Select(c => (Vector2)(transform.position + transform.rotation * (Vector3)c)).ToArray();
         }
-        public override Bounds bounds {
+        public Bounds bounds {
             get {
                 var c = Corners();
                 float x0 = c.Min(p => p.x), x1 = c.Max(p => p.x), y0 = c.Min(p => p.y), y1 = c.Max(p => p.y);
