@@ -63,7 +63,7 @@ public static class AdPlaceId
     {
         if (LogUtil.IsDebugBuild)
         {
-            return "ca-app-pub-3940256099942544/5224354917";
+            return "ca-app-pub-3940256099942544/2247696110";
         }
         else
         {

@@ -105,32 +105,32 @@ public class AdmobMediation : MonoBehaviour {
 	public void LoadInterstitialAd (string adUnitId,bool isShow = true)
 	{
 		LogUtil.LogError("ShowInterstitial >>> ");
-		// Set before the null check so a reused ad still honours the newest flag.
 		showInterstitialOnLoad = isShow;
-		// Handlers are attached only when the ad is first created; later calls reuse it and ignore
-		// a different adUnitId.
-		if (interstitialAd == null) {
-			interstitialAd = new InterstitialAd (adUnitId);
-			// Called when an ad request has successfully loaded.
-			interstitialAd.OnAdLoaded += (object sender, EventArgs args) => {
-				LogUtil.LogError("ShowInterstitial.OnAdLoaded >>> args:" + args);
-				// With isShow false, ShowInterstitialAd must be called after the loaded callback.
-				if(showInterstitialOnLoad){
-					interstitialAd.Show();
-				}
-                HandleCallback(OnInterstitiaLoaded);
-			};
-			// Called when an ad request failed to load.
-			interstitialAd.OnAdFailedToLoad += (object sender, AdFailedToLoadEventArgs args) => {
-				LogUtil.LogError("ShowInterstitial >>> OnAdFailedToLoad, err=" + args.Message);
-                HandleCallback(OnInterstitialError);
-			};
-			// Called when the ad is closed.
-			interstitialAd.OnAdClosed += (object sender, EventArgs args) => {
-				LogUtil.LogError("ShowInterstitial.OnAdClosed >>> args:" + args);
-				HandleCallback(OnInterstitialClosed);
-			};
+		// An interstitial is shown once only, so each call releases the last one and makes a new
+		// one for this adUnitId, with its handlers.
+		if (interstitialAd != null) {
+			interstitialAd.Destroy();
 		}
+		interstitialAd = new InterstitialAd (adUnitId);
+		// Called when an ad request has successfully loaded.
+		interstitialAd.OnAdLoaded += (object sender, EventArgs args) => {
+			LogUtil.LogError("ShowInterstitial.OnAdLoaded >>> args:" + args);
+			// With isShow false, ShowInterstitialAd must be called after the loaded callback.
+			if(showInterstitialOnLoad){
+				interstitialAd.Show();
+			}
+            HandleCallback(OnInterstitiaLoaded);
+		};
+		// Called when an ad request failed to load.
+		interstitialAd.OnAdFailedToLoad += (object sender, AdFailedToLoadEventArgs args) => {
+			LogUtil.LogError("ShowInterstitial >>> OnAdFailedToLoad, err=" + args.Message);
+            HandleCallback(OnInterstitialError);
+		};
+		// Called when the ad is closed.
+		interstitialAd.OnAdClosed += (object sender, EventArgs args) => {
+			LogUtil.LogError("ShowInterstitial.OnAdClosed >>> args:" + args);
+			HandleCallback(OnInterstitialClosed);
+		};
 		// Load the interstitial with the request.
 		AdRequest request = new AdRequest.Builder().Build();
 		interstitialAd.LoadAd(request);
@@ -180,7 +180,10 @@ public class AdmobMediation : MonoBehaviour {
 	//加载banner广告，需要在适当时机调用
 	public void LoadBanner () {
         LogUtil.Log("调用 banner广告！");
-		// Each call replaces bannerView; HideBanner and ShowBanner only reach the newest banner.
+		// Each call releases the last banner, so HideBanner and ShowBanner reach the only one left.
+		if (bannerView != null) {
+			bannerView.Destroy();
+		}
 		bannerView = new BannerView(AdPlaceId.GetBannerAdId(), AdSize.Banner, AdPosition.Bottom);
 		AdRequest request = new AdRequest.Builder().Build();
 		bannerView.LoadAd(request);

@@ -250,7 +250,10 @@ public class CarPlayer : MonoBehaviour, ICarGame
             // The speed is read before the tween is killed and the mover is stopped, because it
             // drives the post-crash velocity below.
             var resumeSpeed = carMove.speed;
-            speedTweener.Kill(false);
+            if (speedTweener != null)
+            {
+                speedTweener.Kill(false);
+            }
             carMove.Pause(0f);
             carMove.ChangeSpeed(0f);
             carMove.enabled = false;

@@ -63,6 +63,10 @@ public class LorbetraSdkUtil : MonoBehaviour {
 			}
 		} catch (System.Exception ex) {
 			Debug.LogError ("Unity-ShowAD:" + ex);
+			// No ad was shown, so the caller hears false now rather than never.
+			if (callback != null) {
+				callback (false);
+			}
 		}
 	}
 

@@ -1,7 +1,7 @@
 // Plain stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): no ad is fetched; a load
-// succeeds once MobileAds is initialised and a unit id is given, Show prints the ad, and a rewarded
-// video is watched to the end unless the host said otherwise. As the real SDK may, events are raised
-// off the main thread.
+// succeeds once MobileAds is initialised and a unit id is given, Show prints the ad, an interstitial
+// that was shown loads no other ad, and a rewarded video is watched to the end unless the host said
+// otherwise. As the real SDK may, events are raised off the main thread.
 using System;
 using System.Threading;
 using StandIn;
@@ -38,6 +38,7 @@ namespace GoogleMobileAds.Api {
         public void LoadAd(AdRequest request) => Debug.Log("[Admob] banner " + (MobileAds.LoadError(unitId) ?? "loaded " + unitId));
         public void Show() => Debug.Log("[Admob] banner shown");
         public void Hide() => Debug.Log("[Admob] banner hidden");
+        public void Destroy() => Debug.Log("[Admob] banner destroyed");
     }
 
     /// <summary>What an interstitial and a rewarded video share: a load, and a show that ends in a close.</summary>
@@ -63,9 +64,12 @@ namespace GoogleMobileAds.Api {
 
     public class InterstitialAd : FullScreenAd {
         readonly string unitId;
+        bool shown;
         public InterstitialAd(string adUnitId) { unitId = adUnitId; }
-        public void LoadAd(AdRequest request) => Load(MobileAds.LoadError(unitId));
-        protected override void Shown() => Debug.Log("[Admob] interstitial shown " + unitId);
+        /// <summary>An interstitial is used once: after it was shown, another ad needs a new one.</summary>
+        public void LoadAd(AdRequest request) => Load(shown ? "The interstitial was shown already" : MobileAds.LoadError(unitId));
+        public void Destroy() => Debug.Log("[Admob] interstitial destroyed");
+        protected override void Shown() { shown = true; Debug.Log("[Admob] interstitial shown " + unitId); }
     }
 
     public class RewardBasedVideoAd : FullScreenAd {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using NorbeRel;
+using SWS;
 using StandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -119,12 +120,37 @@ public class Rules {
     [Fact]
     public void Ad_mask_closed_by_the_player_reports_a_cancel_only() {
         var mask = Mask();
+        var first = new List<CallbackValue>();
+        AdLoadMask.LoadRewardedVideoAd(mask, AdRequestFrom.click_revieve, (ret, from) => first.Add(ret));
+        for (int i = 0; i < 5; i++) Host.Frame(0.1f);
         var got = new List<CallbackValue>();
         AdLoadMask.LoadRewardedVideoAd(mask, AdRequestFrom.garage_unlock, (ret, from) => got.Add(ret));
         Host.Frame(0.1f);
         Host.Click(mask.transform.Find("close").GetComponent<Button>());
         for (int i = 0; i < 5; i++) Host.Frame(0.1f);
+        Assert.Equal(new[] { CallbackValue.AdRewarded }, first);
         Assert.Equal(new[] { CallbackValue.AdCancel }, got);
+    }
+
+    [Fact]
+    public void A_hit_before_the_throttle_was_ever_pressed_still_crashes_the_car() {
+        new GameObject("Root").AddComponent<AudioPlayerManager>();
+        var go = new GameObject("CarPlayer");
+        go.AddComponent<splineMove>();
+        go.AddComponent<Rigidbody2D>();
+        go.AddComponent<AudioSource>();
+        var car = go.AddComponent<CarPlayer>();
+        car.MoneyFly = go.AddComponent<ParticleSystem>();
+        car.ImpactCircle = new GameObject("ImpactCircle").AddComponent<SpriteRenderer>().transform;
+        Host.Frame(0.1f);
+        bool crashed = false;
+        car.OnCollision += () => crashed = true;
+        var npc = new GameObject("CarNPC");
+        npc.AddComponent<CarNPC>();
+        go.SendMessage("OnCollisionEnter2D", new Collision2D { collider = npc.AddComponent<BoxCollider2D>(), contacts = new ContactPoint2D[1] });
+        Assert.True(crashed);
+        Object.Destroy(go);
+        Object.Destroy(npc);
     }
 
     [Fact]

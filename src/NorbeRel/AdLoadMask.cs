@@ -136,6 +136,9 @@ namespace NorbeRel {
 
         public void Close()
         {
+            // The close button outlives this component, so a later mask on the object must be the
+            // only one it calls.
+            transform.Find("close").GetComponent<Button>().onClick.RemoveListener(OnCloseButtonClick);
             if (admask != null)
             {
                 // Destroys only this component, not the GameObject, and clears the static field so

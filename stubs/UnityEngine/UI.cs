@@ -9,6 +9,7 @@ namespace UnityEngine.Events {
     public class UnityEvent : UnityEventBase {
         readonly List<Action> listeners = new List<Action>();
         public void AddListener(Action call) => listeners.Add(call);
+        public void RemoveListener(Action call) => listeners.Remove(call);
         public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
     }
 
