@@ -108,7 +108,7 @@ public class GameDataCenter {
 			// Goes through the setter, so the stored value is written back and saved again.
 			CurrentCarId = (uint)PlayerPrefs.GetInt (KEY_CURRENT_CAR_ID);
 		}else{
-			CurrentCarId = 304;
+			CurrentCarId = defaultCarId;
 			PlayerPrefs.SetInt (KEY_CURRENT_CAR_ID, defaultCarId);
 			PlayerPrefs.Save ();
 			Debug.Log ("Save Default CarId:" + defaultCarId);
@@ -294,7 +294,7 @@ public class GameDataCenter {
 			}
 		}
 		Debug.Log ("Cheapest Car:" + minValue + " money:" + totalMoney);
-				return !(minValue == UInt32.MaxValue) && totalMoney >= minValue;
+		return minValue != UInt32.MaxValue && totalMoney >= minValue;
 	}
 
 	public UnlockCarResult UnlockRandomCar(int page){
