@@ -100,10 +100,10 @@ public class GameRoot : MonoBehaviour {
                     break;
                 }
 
-                XmlNode node_2 = xml.SelectSingleNode("/Config/IsDebugBuild");
-                Debug.Log("IsDebugBuild:" + node_2.InnerText);
+                XmlNode debugBuildNode = xml.SelectSingleNode("/Config/IsDebugBuild");
+                Debug.Log("IsDebugBuild:" + debugBuildNode.InnerText);
 
-                if (node_2.InnerText == "true") {
+                if (debugBuildNode.InnerText == "true") {
                     LogUtil.IsDebugBuild = true;
                 }else {
                     LogUtil.IsDebugBuild = false;
@@ -154,7 +154,6 @@ public class GameRoot : MonoBehaviour {
         CPlayer.OnEndLine += OnEndLine;
 
         AreaMoney.TxtMoney.text = GameDataCenter.Instance.TotalMoney.ToString();
-        CarInfo info = GameDataCenter.Instance.CurrentCarInfo;
         CPlayer.UpdateCar(GameDataCenter.Instance.CurrentCarInfo);
 
         LoadGameLevel( GameDataCenter.Instance.CurLevel );
@@ -313,12 +312,12 @@ public class GameRoot : MonoBehaviour {
         }
         if (Config.AdPlatfrom == AdPlatformType.Lorbetra) {
             Debug.Log("call lorbetra click_revieve ad");
-            LorbetraSdkUtil.GetInstance().CreateAd(NorbeRel.AdRequestFrom.click_revieve.ToString(), new Action<bool>((ret) => {
+            LorbetraSdkUtil.GetInstance().CreateAd(NorbeRel.AdRequestFrom.click_revieve.ToString(), (ret) => {
                 Debug.Log("click_revieve...." + ret.ToString());
                 if (ret) {
                     ResumeLevel();
                 }
-            })); 
+            });
         }
         if(Config.AdPlatfrom == AdPlatformType.None) {
             ResumeLevel();
