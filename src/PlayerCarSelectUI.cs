@@ -126,13 +126,10 @@ public class PlayerCarSelectUI : UIBase
                 }
 
 
-                // Copied so the click listener keeps this car.
-                CarInfo tempInfo = oneCarInfo;
-
                 CarCell.GetComponent<Button>().onClick.AddListener(() =>
                 {
 
-                    onCellClick(tempInfo.Id);
+                    onCellClick(oneCarInfo.Id);
                 });
 
                 carCells.Add(CarCell);

@@ -38,7 +38,7 @@ namespace NorbeRel {
             // Returns null without loading or reporting when no object is given or a mask is
             // already running.
             if (adMaskObj != null && admask == null) {
-                admask = adMaskObj.gameObject.AddComponent<AdLoadMask>();
+                admask = adMaskObj.AddComponent<AdLoadMask>();
                 adMaskObj.SetActive(true);
                 admask.OnRewardedVideoAdCallback += OnAdCallMethod;
                 admask.LoadRewaredVideo(AdPlaceId.GetRewardedVideoAdId());
