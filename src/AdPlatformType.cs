@@ -1,12 +1,11 @@
 /// <summary>
-/// The ad platform picked by GameSetting.xml's AdPlatform (0, 1, 2). disable and CHM are the same
-/// build without ads as None: the ad buttons hide and the third garage page is sold for money.
+/// The ad platform picked by GameSetting.xml's AdPlatform (0, 1, 2). CHM is the same build without
+/// ads as None: the ad buttons hide and the third garage page is sold for money.
 /// </summary>
 public enum AdPlatformType
 {
     None = 0,
     Admob = 1,
     Lorbetra = 2,
-    disable = None,
     CHM = None
 }

@@ -48,12 +48,12 @@ public class CarNPC : MonoBehaviour, ICarGame {
     }
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        // The trigger's parent must have a CarPlayer; no sound plays while it is paused. Buses
+        // The trigger's parent must have a CarPlayer; no sound plays while it is paused. Cars
         // beep, every other type plays the train clip.
         if (collision.name == "CarBeepRange" && !collision.transform.parent.GetComponent<CarPlayer>().IsPause)
         {
             Debug.Log("Trigger NPC。。。" + collision.name);
-            if (CarType == SendCarType.Bus)
+            if (CarType == SendCarType.Car)
                 AudioPlayerManager.Instance.PlaySoundEffectClip(SoundBeep);
             else
                 AudioPlayerManager.Instance.PlaySoundEffectClip(SoundTrain);

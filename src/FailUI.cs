@@ -25,7 +25,7 @@ public class FailUI : UIBase
         TxtMoney.text = "$" + GameDataCenter.Instance.LevelMoney;
 
         // With ads disabled there is no revive, only restart.
-        if (Config.AdPlatfrom == AdPlatformType.disable)
+        if (Config.AdPlatfrom == AdPlatformType.None)
         {
             ButtonResume.gameObject.SetActive(false);
             ButtonRestart.gameObject.SetActive(true);

@@ -27,7 +27,7 @@ public class FinishUI : UIBase
     public override void ShowUI()
     {
         // Button state is set before base.ShowUI so it is correct when the panel appears.
-        if (Config.AdPlatfrom == AdPlatformType.disable)
+        if (Config.AdPlatfrom == AdPlatformType.None)
         {
             BtnDoubleAward.gameObject.SetActive(false);
         }
@@ -78,7 +78,7 @@ public class FinishUI : UIBase
 
         }
         else
-        if (Config.AdPlatfrom == AdPlatformType.disable)
+        if (Config.AdPlatfrom == AdPlatformType.None)
         {
             ShowToast("此功能尚未开放");
         }

@@ -212,7 +212,7 @@ public class GameRoot : MonoBehaviour {
         GameDataCenter.Instance.LevelMoney += money;
         AreaMoney.TxtMoney.text = GameDataCenter.Instance.TotalMoney.ToString();
         if (Config.AdPlatfrom == AdPlatformType.Lorbetra) {
-            if (sType==StopStationType.Start) {
+            if (sType==StopStationType.Begin) {
                 LorbetraSdkUtil.GetInstance().CreateAd(NorbeRel.AdRequestFrom.get_on_bus.ToString(), null);
             }else {
                 LorbetraSdkUtil.GetInstance().CreateAd(NorbeRel.AdRequestFrom.get_off_bus.ToString(), null);
@@ -222,7 +222,7 @@ public class GameRoot : MonoBehaviour {
         
         //分析KPI
         //第一个参数：事件，第二个参数：事件包含数据
-        if (sType == StopStationType.Start) {
+        if (sType == StopStationType.Begin) {
             LorbetraSdkUtil.GetInstance().LogEvent("PickUp", "");
             UnityEngine.Analytics.Analytics.CustomEvent("PickUp");
         } else {
@@ -235,7 +235,7 @@ public class GameRoot : MonoBehaviour {
     void OnLeaveStation(StopStationType sType) {
         // Leaving a pickup station starts the next route part. Leaving a drop-off station previews
         // the next queued passenger's head, if any passenger remains.
-        if (sType == StopStationType.Start) {
+        if (sType == StopStationType.Begin) {
             //进度条显示
             GameDataCenter.Instance.CurPart++;
             WinProgress.InPart();

@@ -140,7 +140,7 @@ public class PlayerCarSelectUI : UIBase
 
         Debug.Log("Total Cell:" + carCells.Count);
 
-        if (Config.AdPlatfrom == AdPlatformType.disable)
+        if (Config.AdPlatfrom == AdPlatformType.None)
         {
             BtnGetVideoMoney.gameObject.SetActive(false);
         }
@@ -171,7 +171,7 @@ public class PlayerCarSelectUI : UIBase
 
             // On page 3 the price panel is hidden when ads are enabled, and left as it was
             // otherwise.
-            if (Config.AdPlatfrom != AdPlatformType.disable)
+            if (Config.AdPlatfrom != AdPlatformType.None)
             {
                 TxtPrice.transform.parent.gameObject.SetActive(false);
             }
@@ -252,7 +252,7 @@ public class PlayerCarSelectUI : UIBase
 
                 }
                 else
-                if(Config.AdPlatfrom == AdPlatformType.disable)
+                if(Config.AdPlatfrom == AdPlatformType.None)
                 {
                     ShowToast("此功能尚未开放");
                 }
@@ -371,7 +371,7 @@ public class PlayerCarSelectUI : UIBase
                 lastCell = onePageCell;
             }
             else
-            if (oneCarInfo.IsUnlock == false && oneCarInfo.UnlockType == UnlockCondition.ByMoney)
+            if (oneCarInfo.IsUnlock == false && oneCarInfo.UnlockType == UnlockCondition.ByPrice)
             {
                 randomCells.Add(onePageCell);
             }
@@ -465,7 +465,7 @@ public class PlayerCarSelectUI : UIBase
 
         }
         else
-        if (Config.AdPlatfrom == AdPlatformType.disable)
+        if (Config.AdPlatfrom == AdPlatformType.None)
         {
             ShowToast("此功能尚未开放");
         }

@@ -1,9 +1,8 @@
 /// <summary>
-/// Begin (also Start) picks a passenger up, End drops one off.
+/// Begin picks a passenger up, End drops one off.
 /// </summary>
 public enum StopStationType
 {
     Begin,
-    End,
-    Start = Begin
+    End
 }

@@ -4,6 +4,5 @@
 public enum UnlockCondition
 {
     ByVideo,
-    ByPrice,
-    ByMoney = ByPrice
+    ByPrice
 }
