@@ -54,7 +54,7 @@ public class FinishUI : UIBase
         if (Config.AdPlatfrom == AdPlatformType.Admob)
         {
             // Expects a "LoadingAd" sibling under the parent; only a rewarded result doubles.
-            AdLoadMask.LoadRewardedVideoAd( (transform.parent.Find("LoadingAd")).gameObject, AdRequestFrom.click_double_reward, (CallbackValue ret, AdRequestFrom req) =>
+            AdLoadMask.LoadRewardedVideoAd(transform.parent.Find("LoadingAd").gameObject, AdRequestFrom.click_double_reward, (CallbackValue ret, AdRequestFrom req) =>
             {
                 Debug.Log("LoadRewardedVideoAd Ret=" + ret);
                 if (ret == CallbackValue.AdRewarded)
